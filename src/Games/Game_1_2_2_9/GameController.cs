@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Games.Game_1_2_2_9
 {
-    public class GameController : Game
+    public class GameController : Cyrivo.Game
     {
         #region Properties
 
