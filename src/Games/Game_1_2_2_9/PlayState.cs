@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Games.Game_1_2_2_9
 {
     /// <summary>
-    /// The player must tap numbers from largest to smallest. A wrong tap ends the stage, and so
-    /// does clearing every number.
+    /// The player must tap numbers from largest to smallest. A wrong tap ends the stage. Clearing
+    /// every number with time left brings a new board within the same stage.
     /// </summary>
     public class PlayState : GameState
     {
@@ -26,6 +26,7 @@ namespace Games.Game_1_2_2_9
 
             _infoPanel.UpdateDescription(Game.GameName + "_Info_1");
             _game = Game as GameController;
+            _isComplete = false;
             _playPanel = Game.Canvas.GetPanel<PlayPanel>();
             _playPanel.HideThumbs();
             // The handlers added here are removed in OnExit, so re-entering the state does not
@@ -81,7 +82,7 @@ namespace Games.Game_1_2_2_9
 
         void Complete()
         {
-            if (_isValidAnswer || _game.IsTimerOver)
+            if (!_isValidAnswer || _game.IsTimerOver)
             {
                 _infoPanel.PlayCompleteSound(_isValidAnswer, delay: 0.25f);
                 _playPanel.ShowThumb(_isValidAnswer);
