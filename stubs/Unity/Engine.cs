@@ -282,6 +282,8 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
+            // A coroutine started in this frame resumes in the next one.
+            var coroutines = Coroutines.ToArray();
             foreach (var behaviour in Behaviours.ToArray())
             {
                 if (behaviour.IsActiveAndEnabled && !behaviour._started)
@@ -292,7 +294,7 @@ namespace UnityEngine
                 if (behaviour.IsActiveAndEnabled) behaviour.Send("Update");
             }
             LeanTween.Update(deltaTime);
-            foreach (var coroutine in Coroutines.ToArray())
+            foreach (var coroutine in coroutines)
             {
                 if (!Coroutines.Contains(coroutine)) continue;
                 if (!coroutine.Owner.gameObject.activeInHierarchy || !coroutine.Routine.MoveNext()) Coroutines.Remove(coroutine);
