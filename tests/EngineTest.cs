@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts from an empty engine and empty PlayerPrefs.
+/// Each test starts from an empty engine, empty PlayerPrefs and new player data.
 /// </summary>
 public abstract class EngineTest
 {
@@ -16,6 +16,7 @@ public abstract class EngineTest
     protected EngineTest()
     {
         PlayerPrefs.DeleteAll();
+        User.data = new Game.Remote.PlayerData();
         Engine.Clear();
         UnityPurchasing.PaysForTests = false;
     }
