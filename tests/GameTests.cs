@@ -129,6 +129,18 @@ public class GameTests : EngineTest
     }
 
     [Fact]
+    public void Game9_ACorrectTapAfterTheTimeEndsTheSession()
+    {
+        var game = Start<G9.GameController>(9);
+        Frames(61.0f);
+
+        game.Canvas.GetPanel<G9.GameboardPanel>().ChooseItemExecute(game.Items[game.Items.Count - 1]);
+
+        Assert.True(Thumb(game.Canvas.GetPanel<G9.PlayPanel>(), "_successThumb"));
+        FramesUntil(() => !game.StateMachine.IsStarted);
+    }
+
+    [Fact]
     public void Session_EndsOnTheFirstAnswerAfterTheTimeAndHandsItsResultToGamesSystem()
     {
         var game = Start<G8.GameController>(8);

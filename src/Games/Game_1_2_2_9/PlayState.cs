@@ -4,8 +4,9 @@ using UnityEngine;
 namespace Games.Game_1_2_2_9
 {
     /// <summary>
-    /// The player must tap numbers from largest to smallest. A wrong tap ends the stage. Clearing
-    /// every number with time left brings a new board within the same stage.
+    /// The player must tap numbers from largest to smallest. A wrong tap ends the stage, and so does
+    /// any tap once the time is over. Clearing every number with time left brings a new board within
+    /// the same stage.
     /// </summary>
     public class PlayState : GameState
     {
@@ -116,8 +117,8 @@ namespace Games.Game_1_2_2_9
                 if (_isValidAnswer)
                 {
                     _game.StageSuccess();
-                    // A correct tap only finishes the stage once no numbers remain.
-                    _isComplete = _game.Items.Count == 0;
+                    // A correct tap finishes the stage once no numbers remain, or once the time is over.
+                    _isComplete = _game.Items.Count == 0 || _game.IsTimerOver;
                 }
                 else
                 {
