@@ -42,7 +42,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> Values = new();
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? (int)v : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? (string)v : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value;

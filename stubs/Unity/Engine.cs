@@ -17,17 +17,16 @@ namespace UnityEngine
         /// <summary>
         /// Copies the whole hierarchy of original; fields of the copies that referred inside it point at the copies.
         /// </summary>
-        public static T Instantiate<T>(T original, Transform parent = null) where T : Object
+        public static GameObject Instantiate(GameObject original, Transform parent = null)
         {
-            var root = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
-            var copy = Copy(root, map);
+            var copy = Copy(original, map);
             foreach (var component in map.Values.OfType<Component>())
             {
                 Remap(component, map);
             }
             copy.transform.SetParent(parent);
-            return (T)map[original];
+            return copy;
         }
 
         static GameObject Copy(GameObject original, Dictionary<Object, Object> map)
@@ -249,17 +248,11 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Transform parent { get => _parent; }
-        public int childCount { get => _children.Count; }
 
         public Quaternion rotation
         {
             get => _parent == null ? localRotation : _parent.rotation * localRotation;
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
-        }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
         }
 
         public void SetParent(Transform parent)

@@ -71,9 +71,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random _random = new();
+        static readonly System.Random _random = new();
 
-        public static void InitState(int seed) => _random = new System.Random(seed);
         /// <summary>max is exclusive.</summary>
         public static int Range(int min, int max) => _random.Next(min, max);
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
