@@ -45,12 +45,15 @@ public class ServerTests : EngineTest, IDisposable
         Assert.Equal("Ann", Decode(player.name));
 
         TokenData token = null;
-        Server.SetExtendedPlayerData(new ExtendedPlayerData { sid = player.sid, pq = "0.5", progress = "p1" }, t => token = t);
+        Server.SetExtendedPlayerData(new ExtendedPlayerData { sid = player.sid, uid = "device-1", pq = "0.5", progress = "p1" }, t => token = t);
         ExtendedPlayerData extended = null;
         Server.GetExtendedPlayerData(player.sid, data => extended = data);
         Assert.Equal(player.sid, token.sid);
         Assert.Equal("0.5", extended.pq);
         Assert.Equal("p1", extended.progress);
+        extended = null;
+        Server.GetExtendedPlayerData("device-1", data => extended = data);
+        Assert.Equal("0.5", extended.pq);
         // No name was given, so a new random one was sent.
         Assert.NotEqual("", Decode(extended.name));
         Assert.NotEqual("Player", Decode(extended.name));
@@ -71,6 +74,9 @@ public class ServerTests : EngineTest, IDisposable
         Assert.Equal(2, tournament.attempts);
         Assert.Equal(1, tournament.user_place);
         Assert.Equal(1, tournament.total_users);
+
+        Server.SubmitScore("device-1", 40, null);
+        Assert.Equal(3, User.data.tournament.attempts);
     }
 
     [Fact]

@@ -66,7 +66,7 @@ namespace Game.Remote
 
 		public static void GetExtendedPlayerData(int sid, string uid, Action<ExtendedPlayerData> onSuccess)
 		{
-			if (sid == 0) return;
+			if (sid == 0 && string.IsNullOrEmpty(uid)) return;
 			if (onSuccess == null) return;
 			onSuccess += OnRequestFinished;
 			Dictionary<string, object> requestParams = new Dictionary<string, object>
@@ -133,7 +133,7 @@ namespace Game.Remote
 
 		public static void SubmitScore(int sid, string uid, int score, Action<TournamentInfo> onSuccess)
 		{
-			if (sid == 0) return;
+			if (sid == 0 && string.IsNullOrEmpty(uid)) return;
 			Dictionary<string, object> requestParams = new Dictionary<string, object>()
 			{
 				{"m", "M_SUBMIT_SCORE"},
