@@ -31,10 +31,10 @@ namespace Games.Game_1_2_2_8
                 // Stage rows start at row index 4. The stage count is GetUpperBound(1) - 4, so the
                 // last row index is not read.
                 var row = 4;
-                var cellID = config.GetUpperBound(1) - row;
-                Stages = new GameStageConfig[cellID];
+                var stageCount = config.GetUpperBound(1) - row;
+                Stages = new GameStageConfig[stageCount];
 
-                for (var i = 0; i < cellID; i++)
+                for (var i = 0; i < stageCount; i++)
                 {
                     var index = i + row;
                     GameStageConfig stageConfig = new();

@@ -26,10 +26,10 @@ namespace Games.Game_1_2_2_9
             {
                 // Stage rows start at row index 4, giving GetUpperBound(1) - 4 stages.
                 var row = 4;
-                var cellID = config.GetUpperBound(1) - row;
-                Stages = new GameStageConfig[cellID];
+                var stageCount = config.GetUpperBound(1) - row;
+                Stages = new GameStageConfig[stageCount];
 
-                for (var i = 0; i < cellID; i++)
+                for (var i = 0; i < stageCount; i++)
                 {
                     var index = i + row;
                     GameStageConfig stageConfig = new();
