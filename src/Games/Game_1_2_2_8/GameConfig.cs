@@ -43,7 +43,7 @@ namespace Games.Game_1_2_2_8
                     if (!int.TryParse(config[3, index], out var speed)) throw new FormatException(string.Format("Invalid config format, cell=D{0}", index + 1));
                     // Column D is an integer scaled by 0.001. For example, 2000 becomes Speed 2.0,
                     // which is about a two-second pass.
-                    stageConfig.Speed = (float)speed * 0.001f;
+                    stageConfig.Speed = speed * 0.001f;
 
                     Stages[i] = stageConfig;
                 }
