@@ -20,7 +20,7 @@ namespace Games.Game_1_2_2_8
         System.Collections.Generic.List<Color> _colors;
         int _colorId;
         
-        IEnumerator _translateRotine;
+        IEnumerator _translateRoutine;
 
         #region GameState
 
@@ -64,11 +64,11 @@ namespace Games.Game_1_2_2_8
         {
             base.OnExit();
             
-            if (_translateRotine != null)
+            if (_translateRoutine != null)
             {
-                StateMachine.Behaviour.StopCoroutine(_translateRotine);
+                StateMachine.Behaviour.StopCoroutine(_translateRoutine);
             }
-            _translateRotine = null;
+            _translateRoutine = null;
             _playPanel.CloseSequenceFinishEvent -= _playPanel_CloseSequenceFinishEvent;
             _gameboardPanel.ChooseItemEvent -= _gameboardPanel_ChooseItemEvent;
             _playPanel.Close();
@@ -172,12 +172,12 @@ namespace Games.Game_1_2_2_8
             }
 
             // This keeps to a single translate coroutine at a time.
-            if (_translateRotine != null)
+            if (_translateRoutine != null)
             {
-                StateMachine.Behaviour.StopCoroutine(_translateRotine);
+                StateMachine.Behaviour.StopCoroutine(_translateRoutine);
             }
-            _translateRotine = TranslateAsync();
-            StateMachine.Behaviour.StartCoroutine(_translateRotine);
+            _translateRoutine = TranslateAsync();
+            StateMachine.Behaviour.StartCoroutine(_translateRoutine);
         }
         /// <summary>
         /// Left uses the sprite as drawn. Right flips it horizontally, and Up and Down rotate it by
@@ -289,11 +289,11 @@ namespace Games.Game_1_2_2_8
         void Complete()
         {
             // Stopping the motion freezes the figure while the result plays out.
-            if (_translateRotine != null)
+            if (_translateRoutine != null)
             {
-                StateMachine.Behaviour.StopCoroutine(_translateRotine);
+                StateMachine.Behaviour.StopCoroutine(_translateRoutine);
             }
-            _translateRotine = null;
+            _translateRoutine = null;
             if (!_isValidAnswer || _game.IsTimerOver)
             {
                 _infoPanel.PlayCompleteSound(_isValidAnswer, delay: 0.25f);
