@@ -193,19 +193,20 @@ public static class Program
                 }
                 break;
             case Games.Game_1_2_2_8.GameController g:
-                var grid = Enumerable.Repeat('.', Games.Game_1_2_2_8.GameConfig.Size * Games.Game_1_2_2_8.GameConfig.Size).ToArray();
+                var size = Games.Game_1_2_2_8.GameConfig.Size;
+                var grid = Enumerable.Repeat('.', size * size).ToArray();
                 var offset = 60.0f;
                 foreach (var item in g.Items.Where(i => i.gameObject.activeInHierarchy))
                 {
                     var column = (int)MathF.Round(item.transform.localPosition.x / offset + 2);
                     var row = (int)MathF.Round(2 - item.transform.localPosition.y / offset);
-                    grid[row * Games.Game_1_2_2_8.GameConfig.Size + column] = item.Sprite.flip == UIBasicSprite.Flip.Horizontally ? '>' :
+                    grid[row * size + column] = item.Sprite.flip == UIBasicSprite.Flip.Horizontally ? '>' :
                         item.Sprite.flip == UIBasicSprite.Flip.Vertically ? 'v' : item.R.z < 0 ? '^' : '<';
                 }
                 var color = g.Items.Count > 0 ? ColorName(g.Items[0].Sprite.color) : string.Empty;
-                for (var row = 0; row < Games.Game_1_2_2_8.GameConfig.Size; row++)
+                for (var row = 0; row < size; row++)
                 {
-                    Console.WriteLine("  " + string.Join(" ", grid.Skip(row * Games.Game_1_2_2_8.GameConfig.Size).Take(Games.Game_1_2_2_8.GameConfig.Size)) + (row == 0 ? "   " + color : string.Empty));
+                    Console.WriteLine("  " + string.Join(" ", grid.Skip(row * size).Take(size)) + (row == 0 ? "   " + color : string.Empty));
                 }
                 break;
             case Games.Game_1_2_2_9.GameController g:
